@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class MainMenu : MonoBehaviour
+{
+  LevelSelectMenu levelSelectMenu;
+
+  void Awake()
+  {
+    // Both menus look each other up this way, so neither may be the parent of the other.
+    levelSelectMenu = transform.parent.GetComponentInChildren<LevelSelectMenu>();
+  }
+
+  public void SetActive(bool active)
+  {
+    gameObject.SetActive(active);
+  }
+
+  public void LevelSelectButtonPressed()
+  {
+    SetActive(false);
+    levelSelectMenu.SetActive(true);
+  }
+
+  public void ControlsButtonPressed()
+  {
+
+  }
+
+  public void QuitButtonPressed()
+  {
+    Application.Quit();
+  }
+}
