@@ -75,7 +75,10 @@ public static class Program
   static void Menu()
   {
     Transform canvas = Make("Canvas").transform;
-    Make("MainMenu", canvas).AddComponent<MainMenu>();
+    MainMenu mainMenu = Make("MainMenu", canvas).AddComponent<MainMenu>();
+    mainMenu.controls = Make("Controls", canvas);
+    mainMenu.controls.AddComponent<Text>().text = "Horizontal: run, Vertical: push up or down, Dash, Jump, G: jump in the air";
+    mainMenu.controls.SetActive(false);
     LevelSelectMenu levelSelect = Make("LevelSelectMenu", canvas).AddComponent<LevelSelectMenu>();
     levelSelect.levelSelectHolder = Make("LevelSelectHolder", levelSelect.transform).transform;
     GameObject prefabs = Make("Prefabs");

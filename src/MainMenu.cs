@@ -3,6 +3,7 @@ using UnityEngine;
 public class MainMenu : MonoBehaviour
 {
   LevelSelectMenu levelSelectMenu;
+  public GameObject controls;
 
   void Awake()
   {
@@ -23,7 +24,7 @@ public class MainMenu : MonoBehaviour
 
   public void ControlsButtonPressed()
   {
-
+    controls.SetActive(!controls.activeSelf);
   }
 
   public void QuitButtonPressed()

@@ -44,6 +44,13 @@ public class GameTests
   public void QuitStopsTheProgram() => Assert.Equal("", Do("click MainMenu QuitButtonPressed", "show"));
 
   [Fact]
+  public void ControlsButtonShowsThenHidesTheControls()
+  {
+    Assert.Contains("Controls (0, 0) \"Horizontal: run,", Do("click MainMenu ControlsButtonPressed", "show"));
+    Assert.DoesNotContain("Controls", Do("click MainMenu ControlsButtonPressed", "show"));
+  }
+
+  [Fact]
   public void TimerShowsMinutesAndSecondsAndCarriesItsTime()
   {
     Func<double> seconds = () => TimeSpan.ParseExact(Find<UnityEngine.UI.Text>("Timer").text, @"m\:ss", null).TotalSeconds;
