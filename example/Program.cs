@@ -16,7 +16,7 @@ public static class Program
     Run(Console.In, Console.Out);
   }
 
-  public static void Start()
+  static Program()
   {
     SceneManager.scenes["Menu"] = Menu;
     for (int i = 0; i <= 20; i++)
@@ -24,6 +24,10 @@ public static class Program
       SceneManager.scenes["Level" + i] = Level;
     }
     Application.quitting += () => quit = true;
+  }
+
+  public static void Start()
+  {
     quit = false;
     SceneManager.LoadScene("Menu");
     Engine.Frame();
@@ -93,7 +97,7 @@ public static class Program
     GameObject o = Make(name, null, x, y);
     o.layer = layer;
     BoxCollider2D box = o.AddComponent<BoxCollider2D>();
-    box.size = new Vector2(width, height);
+    box.size = new(width, height);
     box.isTrigger = isTrigger;
     return o;
   }

@@ -369,7 +369,7 @@ public static class Physics2D
       Vector2 d = a.transform.position - b.transform.position;
       Vector2 overlap = new((a.size.x + b.size.x) / 2 - Math.Abs(d.x), (a.size.y + b.size.y) / 2 - Math.Abs(d.y));
       int k = overlap.x < overlap.y ? 0 : 1;
-      Vector2 normal = k == 0 ? new Vector2(Mathf.Sign(d.x), 0) : new Vector2(0, Mathf.Sign(d.y));
+      Vector2 normal = k == 0 ? new(Mathf.Sign(d.x), 0) : new(0, Mathf.Sign(d.y));
       bool inside = overlap.x > 0 && overlap.y > 0, touch = overlap.x > -skin && overlap.y > -skin, was = contacts.Contains((a, b));
       if (a.isTrigger || b.isTrigger)
       {
