@@ -12,8 +12,10 @@ public class CheckPoint : MonoBehaviour
 
   void OnTriggerEnter2D(Collider2D other)
   {
-    // Any collider entering the trigger counts, and a later touch overwrites an earlier one, even
-    // going backwards.
-    CheckPointManager.singleton.lastCompletedCheckPoint = this;
+    // A later touch overwrites an earlier one, even going backwards.
+    if (other.tag == "Player")
+    {
+      CheckPointManager.singleton.lastCompletedCheckPoint = this;
+    }
   }
 }

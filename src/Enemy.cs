@@ -43,9 +43,8 @@ public class Enemy : Entity
         // If we can jump ahead, then jump ahead
         if (CanJumpAhead(direction) && grounded)
         {
-          // Applied every frame until grounded turns false in FixedUpdate, so several pushes may
-          // stack.
           rb.AddForce(Vector2.up * jumpForce);
+          grounded = false;
         }
       }
     }

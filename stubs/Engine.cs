@@ -1,4 +1,4 @@
-// A plain stand-in for the Unity engine: the parts that src/ calls, with 2D physics as axis-aligned boxes.
+// A plain stand-in for the Unity engine: the parts that src/ calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;

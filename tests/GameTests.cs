@@ -131,6 +131,7 @@ public class GameTests
   public void PlayerBelowDieLevelReturnsToSpawnThenToTheLastCheckPoint()
   {
     EnterLevel();
+    Place("Enemy", 25);
     Place("Player", 0, -21);
     Do("run 1");
     Assert.Equal(new Vector3(-10, 0.5f), Find<Transform>("Player").position);
@@ -150,6 +151,9 @@ public class GameTests
     Place("Enemy", 13);
     Do("run 210");
     Assert.True(enemy.position.x > 35.5f);
+    Place("Enemy", 33);
+    Do("run 1", "click Enemy Update");
+    Assert.True(Find<Rigidbody2D>("Enemy").velocity.y < 5);
     Find<BoxCollider2D>("Wall").size = new(1, 6);
     Place("Enemy", 33);
     Do("run 50");
