@@ -35,7 +35,7 @@ public class LevelSelectMenu : MonoBehaviour
     Text label = button.GetComponentInChildren<Text>();
     label.text = levelText;
 
-    LevelSelectButton buttonScript = button.GetComponent<LevelSelectButton>() as LevelSelectButton;
+    LevelSelectButton buttonScript = button.GetComponent<LevelSelectButton>();
     buttonScript.Setup(this, level);
   }
 
