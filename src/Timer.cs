@@ -21,9 +21,9 @@ public class Timer : MonoBehaviour
 
   static string GetTime(float time)
   {
-    float minutes = Mathf.Floor((time) / 60);
+    float minutes = Mathf.Floor(time / 60);
     // Example: 125.7 s gives minutes 2 and seconds 5, shown as "2:05".
-    float seconds = Mathf.FloorToInt((time) % 60);
+    float seconds = Mathf.FloorToInt(time % 60);
     string returnText = minutes.ToString() + ":";
     if (seconds < 10)
       returnText += "0";
